@@ -111,9 +111,14 @@ namespace BrukerFolderReaderClient
         /// called first.
         /// </summary>
         protected InterleavedProfiledAndCentroidedDataReader()
+            : this(new TCentroidedReader(), new TProfiledReader())
         {
-            centroidedReader = new TCentroidedReader();
-            profiledReader = new TProfiledReader();
+        }
+
+        protected InterleavedProfiledAndCentroidedDataReader(TCentroidedReader centroidedReader, TProfiledReader profiledReader)
+        {
+            this.centroidedReader = centroidedReader;
+            this.profiledReader = profiledReader;
             profiledOrCentroided = ProfiledOrCentroided.Both;
         }
 

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Reflection;
 
 using WcfRawDataReaderClient;
-using BrukerClientCommon;
 
 namespace BrukerFolderReaderClient
 {
@@ -14,7 +13,7 @@ namespace BrukerFolderReaderClient
     [ExportMetadata ("Name", "Bruker Daltonics (.d)")]
     [ExportMetadata ("MethodIdentifier", "3E6B0392-976E-4739-81D4-7242A151FFA1")]
     public class LcmsNutrimatDataReader :
-        InterleavedProfiledAndCentroidedDataReader<global::BrukerClientCommon.LcmsCentroidDataReader,global::BrukerClientCommon.LcmsProfileDataReader>,
+        InterleavedProfiledAndCentroidedDataReader<LcmsCentroidDataReader,LcmsProfileDataReader>,
         global::WcfRawDataReaderClient.ILcmsDataReader
     {
         /// <summary>

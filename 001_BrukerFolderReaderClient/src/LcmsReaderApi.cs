@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 using WcfRawDataReaderClient;
 
@@ -11,6 +12,9 @@ namespace BrukerFolderReaderClient
     public class LcmsReaderApi : SharedReader, ILcmsDataReader
     {
         public LcmsReaderApi(bool readProfiledData) : base(readProfiledData) { }
+
+        public LcmsReaderApi(bool readProfiledData, string serviceFolder, string serviceExecutable, Assembly assembly, FilterStrengths filterStrengths)
+            : base(readProfiledData, serviceFolder, serviceExecutable, assembly, filterStrengths) { }
 
         public override IEnumerable<IDictionary<string, object>> OpenFiles(IWin32Window parent)
         {
@@ -68,6 +72,9 @@ namespace BrukerFolderReaderClient
         /// Passing false makes the flag byte sent to the service 0.
         /// </summary>
         public LcmsCentroidDataReader() : base(false) { }
+
+        public LcmsCentroidDataReader(string serviceFolder, string serviceExecutable, Assembly assembly, FilterStrengths filterStrengths)
+            : base(false, serviceFolder, serviceExecutable, assembly, filterStrengths) { }
     }
 
     public class LcmsProfileDataReader : LcmsReaderApi
@@ -76,5 +83,8 @@ namespace BrukerFolderReaderClient
         /// Passing true makes the flag byte sent to the service 1.
         /// </summary>
         public LcmsProfileDataReader() : base(true) { }
+
+        public LcmsProfileDataReader(string serviceFolder, string serviceExecutable, Assembly assembly, FilterStrengths filterStrengths)
+            : base(true, serviceFolder, serviceExecutable, assembly, filterStrengths) { }
     }
 }

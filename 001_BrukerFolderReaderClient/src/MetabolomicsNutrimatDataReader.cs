@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Reflection;
 
 using WcfRawDataReaderClient;
-using BrukerClientCommon;
 
 namespace BrukerFolderReaderClient
 {

@@ -25,10 +25,27 @@ namespace BrukerFolderReaderClient
         /// Passed to PathFixup.RelativeToExecutingAssembly to locate the service executable.
         /// </summary>
         private static string serviceFolder = @".\";
+        /// <summary>
+        /// Where CreateReader finds the service; a null folder means the ServiceFolder in force
+        /// when the reader is created.
+        /// </summary>
+        private readonly string readerServiceFolder;
+        private readonly string serviceExecutable;
+        private readonly Assembly serviceAssembly;
+        private readonly FilterStrengths filterStrengths;
 
         protected SharedReader(bool readProfiledData)
+            : this(readProfiledData, null, "BrukerFolderReaderService.exe", Assembly.GetExecutingAssembly(), null)
+        {
+        }
+
+        protected SharedReader(bool readProfiledData, string serviceFolder, string serviceExecutable, Assembly assembly, FilterStrengths filterStrengths)
         {
             this.readProfiledData = readProfiledData;
+            readerServiceFolder = serviceFolder;
+            this.serviceExecutable = serviceExecutable;
+            serviceAssembly = assembly;
+            this.filterStrengths = filterStrengths;
         }
 
         public static string ServiceFolder
@@ -105,7 +122,7 @@ namespace BrukerFolderReaderClient
             var parms = BitConverter.GetBytes(readProfiledData).Concat(parameters).ToArray();
 
             // create a reader backed by the folder reader service
-            var exe = PathFixup.RelativeToExecutingAssembly(Assembly.GetExecutingAssembly(), ServiceFolder, "BrukerFolderReaderService.exe");
+            var exe = PathFixup.RelativeToExecutingAssembly(serviceAssembly, readerServiceFolder ?? ServiceFolder, serviceExecutable);
             var reader = new ApplicationSideSingleBinScanReader(dataFiles[0].FullName, parms, exe, string.Empty);
 
             return new ApplicationSideDictionaryScanReader(reader);
