@@ -37,8 +37,9 @@ namespace WcfLibrary {
                 sb.Append(" ");
                 sb.Append(additionalCommandLineArguments);
             }
+            Process helper;
             try {
-                Process.Start(servicePath, sb.ToString());
+                helper = Process.Start(servicePath, sb.ToString());
             } catch (System.ComponentModel.Win32Exception) {
                 // A helper that cannot be started yields null rather than an exception.
                 return null;
@@ -78,7 +79,12 @@ namespace WcfLibrary {
                     client = null;
                 } catch (FaultException fault) {
                     // A fault means the helper answered with an error, so retrying is pointless.
+                    // A helper that no client reaches would wait for ever, so it is ended.
+                    helper.Kill();
                     throw new InvalidOperationException(fault.Message, fault);
+                } catch (Exception) {
+                    helper.Kill();
+                    throw;
                 }
             }
             return client;
