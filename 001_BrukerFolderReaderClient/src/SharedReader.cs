@@ -25,9 +25,10 @@ namespace BrukerFolderReaderClient
         /// Passed to PathFixup.RelativeToExecutingAssembly to locate the service executable.
         /// </summary>
         private static string serviceFolder = @".\";
+
         /// <summary>
-        /// Where CreateReader finds the service; a null folder means the ServiceFolder in force
-        /// when the reader is created.
+        /// Where CreateReader finds the service; a null folder means ServiceFolder as it is when
+        /// CreateReader runs.
         /// </summary>
         private readonly string readerServiceFolder;
         private readonly string serviceExecutable;
