@@ -36,7 +36,7 @@ namespace BrukerFolderReaderClient
         private readonly FilterStrengths filterStrengths;
 
         protected SharedReader(bool readProfiledData)
-            : this(readProfiledData, null, "BrukerFolderReaderService.exe", Assembly.GetExecutingAssembly(), null)
+            : this(readProfiledData, null, SharedSettings.ServiceExecutable, Assembly.GetExecutingAssembly(), null)
         {
         }
 
