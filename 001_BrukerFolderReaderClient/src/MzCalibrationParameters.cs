@@ -36,7 +36,7 @@ namespace BrukerFolderReaderClient
             writer.Write(CalibrationCharge2);
 
             writer.Flush();
-            return mem.GetBuffer();
+            return mem.ToArray();
         }
 
         /// <summary>

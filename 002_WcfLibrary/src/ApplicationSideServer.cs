@@ -75,7 +75,11 @@ namespace WcfLibrary {
                     }
                     open(client);
                 } catch (EndpointNotFoundException) {
-                    // The pipe is not listening yet, so the loop tries again.
+                    // The pipe is not listening yet, so the loop tries again with a new client;
+                    // this one is aborted, which releases its channel and factory.
+                    if (client != null) {
+                        client.Abort();
+                    }
                     client = null;
                 } catch (FaultException fault) {
                     // A fault means the helper answered with an error, so retrying is pointless.
