@@ -67,8 +67,8 @@ namespace WcfLibrary {
                     client = makeClient(binding, endpoint);
                     // Each attempt builds a new client, so the object graph limit must be raised
                     // again on every operation.
-                    foreach (var x in client.ChannelFactory.Endpoint.Contract.Operations) {
-                        var dataContractBehavior = x.Behaviors.Find<DataContractSerializerOperationBehavior>() as DataContractSerializerOperationBehavior;
+                    foreach (var operation in client.ChannelFactory.Endpoint.Contract.Operations) {
+                        var dataContractBehavior = operation.Behaviors.Find<DataContractSerializerOperationBehavior>();
                         if (dataContractBehavior != null) {
                             dataContractBehavior.MaxItemsInObjectGraph = Int32.MaxValue;
                         }

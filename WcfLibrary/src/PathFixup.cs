@@ -11,9 +11,7 @@ namespace WcfLibrary {
             // result is independent of where the process started.
             var home = Path.GetDirectoryName(assembly.Location);
             var partial = Path.Combine(relativeFolder, executable);
-            string fixedUp = Path.Combine(home, partial);
-            var info = new FileInfo(fixedUp);
-            return info;
+            return new FileInfo(Path.Combine(home, partial));
         }
     }
 }

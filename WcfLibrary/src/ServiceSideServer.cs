@@ -9,12 +9,11 @@ namespace WcfLibrary {
     }
 
     public static class ServiceSideServer {
-        public static void Start( string arg, Type serviceType, string pipeNamespace, IRemoteSideService remoteReader) {
+        public static void Start( string arg, Type serviceType, string pipeNamespace, IRemoteSideService remoteSideService) {
             // Only this base address has a non-pipe scheme. The endpoint added below uses an
             // absolute net.pipe address, which must match what the application side builds from
             // the same namespace and id.
             var endpoint = new Uri("pipe://localhost:8000/wcfFragmentationService/" + arg);
-            IRemoteSideService remoteSideService = remoteReader;
             // The host wraps the given instance, so every call reaches that single object.
             using (var myServiceHost = new ServiceHost( remoteSideService, endpoint)) {
                 var binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
