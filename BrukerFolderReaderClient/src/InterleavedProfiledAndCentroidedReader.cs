@@ -194,8 +194,7 @@ namespace BrukerFolderReaderClient
 
         public XElement GetConversionDetails(IDisposable reader)
         {
-            var interleaved = (ApplicationSideDictionaryScanReader)reader;
-            return interleaved.GetConversionDetails();
+            return ((ApplicationSideDictionaryScanReader)reader).GetConversionDetails();
         }
     }
 }

@@ -14,7 +14,7 @@ namespace BrukerFolderReaderClient
     [ExportMetadata ("MethodIdentifier", "3E6B0392-976E-4739-81D4-7242A151FFA1")]
     public class LcmsNutrimatDataReader :
         InterleavedProfiledAndCentroidedDataReader<LcmsCentroidDataReader,LcmsProfileDataReader>,
-        global::WcfRawDataReaderClient.ILcmsDataReader
+        ILcmsDataReader
     {
         /// <summary>
         /// SharedSettings is read when MEF constructs the instance, so ServiceFolder must be set

@@ -14,7 +14,7 @@ namespace BrukerFolderReaderClient
     [ExportMetadata ("MethodIdentifier", "D18EDDBF-B274-4404-B7AB-CBE74D7E049B")]
     public class MetabolomicsNutrimatDataReader :
         InterleavedProfiledAndCentroidedDataReader<MetabolomicsCentroidDataReader,MetabolomicsProfileDataReader>,
-        global::WcfRawDataReaderClient.ILcmsDataReader
+        ILcmsDataReader
     {
         /// <summary>
         /// SharedSettings values are read at construction, so later ServiceFolder changes skip this

@@ -100,7 +100,7 @@ namespace BrukerFolderReaderClient
                 var data = parameters.CalibrationParameters.Serialize();
                 // This query runs lazily, so ImportedFile is called only when the caller
                 // enumerates the result.
-                return from f in parameters.Samples select (IDictionary<string, object>)ImportExportHelper.ImportedFile(f.FullName, tag, data);
+                return from f in parameters.Samples select ImportExportHelper.ImportedFile(f.FullName, tag, data);
 
             }
             return new IDictionary<string, object>[0];
@@ -183,8 +183,7 @@ namespace BrukerFolderReaderClient
 
         public XElement GetConversionDetails(IDisposable reader)
         {
-            var wrapper = (ApplicationSideDictionaryScanReader) reader;
-            return wrapper.GetConversionDetails();
+            return ((ApplicationSideDictionaryScanReader)reader).GetConversionDetails();
         }
 
         private static void UpgradeSettings()
