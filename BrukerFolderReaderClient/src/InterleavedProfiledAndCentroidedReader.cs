@@ -96,7 +96,7 @@ namespace BrukerFolderReaderClient
     /// <summary>
     /// Interleaves two kinds of data reader to combine profiled and centroided data
     /// </summary>
-    /// <typeparam name="TCentroidedReader">A SharedReader that hand back centroided data</typeparam>
+    /// <typeparam name="TCentroidedReader">A SharedReader that hands back centroided data</typeparam>
     /// <typeparam name="TProfiledReader">A SharedReader that handles profiled data</typeparam>
     public abstract class InterleavedProfiledAndCentroidedDataReader<TCentroidedReader,TProfiledReader> : IGenericDataReader
         where TCentroidedReader : SharedReader, new()
@@ -144,7 +144,7 @@ namespace BrukerFolderReaderClient
                     case ProfiledOrCentroided.Centroided:
                         // only create centroided reader
                         return centroidedReader.CreateReader(fileName, parameters);
-                    // Both Both and any unlisted enum value reach this branch.
+                    // Both, and any enum value not listed, reach this branch.
                     default:
                         // interleave both readers
                         return new ApplicationSideDictionaryScanReader(new InterleavedProfiledAndCentroidedScanReader(profiledReader.CreateReader(fileName, parameters), centroidedReader.CreateReader(fileName, parameters)));

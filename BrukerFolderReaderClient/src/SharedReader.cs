@@ -109,7 +109,7 @@ namespace BrukerFolderReaderClient
         public IDisposable CreateReader(string fileName, byte[] parameters)
         {
 
-            // Find the folders data file
+            // Find the folder's data file
             var folder = new DirectoryInfo(fileName);
             var dataFiles = BrukerFolderSelector.DataFiles(folder).ToList();
             // The folder must hold exactly one of analysis.baf or analysis.yep. Zero files or both
